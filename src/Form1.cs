@@ -150,11 +150,11 @@ namespace Autoauto
 		{
 			if (MAPHEIGHT==0||MAPWIDTH==0) return;
 			int sirka = 5;
-			// The cell size is the smaller of the two fits, clamped to 2..50. A 776x576 panel with
-			// a 100x50 map gives min(7, 11) = 7 pixels.
+			// The cell size is the smaller of the two fits, clamped to 2..50; with Size.Empty it
+			// stays 5. A 776x576 panel with a 100x50 map gives min(7, 11) = 7 pixels.
 			if (ClientSize!=Size.Empty&&((ClientSize.Height/MAPHEIGHT)<(ClientSize.Width/MAPWIDTH)))
 				sirka = ClientSize.Height / MAPHEIGHT;
-			else
+			else if (ClientSize!=Size.Empty)
 				sirka = ClientSize.Width / MAPWIDTH;
 			if (sirka>50) sirka = 50;
 			if (sirka<2) sirka = 2;
@@ -186,8 +186,7 @@ namespace Autoauto
 
 		private void panel1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			// When unchecked, Size.Empty makes the computed size 0, which is then raised to the
-			// minimum of 2.
+			// When unchecked, Size.Empty keeps the cells at 5 pixels.
 			if (checkBox1.Checked)
 				PaintMap(e.Graphics, panel1.ClientSize);
 			else
@@ -258,11 +257,10 @@ namespace Autoauto
 		/// </summary>
 		public void UrciTrasu()
 		{
-			// Right and Bottom are included, so the scan covers one column and one row past the
-			// rectangle's width and height.
+			// Right and Bottom are the first column and row past the finish, so they are left out.
 			Point Roh = new Point(Finish.X,Finish.Y);
-			for (int r= Finish.Y; r<=Finish.Bottom;r++)
-				for (int c = Finish.X; c<=Finish.Right;c++)
+			for (int r= Finish.Y; r<Finish.Bottom;r++)
+				for (int c = Finish.X; c<Finish.Right;c++)
 				{
 					if (Hodnoceni[Roh.X,Roh.Y]>Hodnoceni[c,r])
 					{

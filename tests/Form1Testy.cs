@@ -109,6 +109,10 @@ namespace Autoauto.Testy
 					return pocet;
 				};
 				Assert.Equal(2 * 7 * 7, cervene());
+				policko.Checked = false;
+				Assert.Equal(2 * 5 * 5, cervene());
+				policko.Checked = true;
+				Assert.Equal(2 * 7 * 7, cervene());
 			}
 		}
 
@@ -122,6 +126,21 @@ namespace Autoauto.Testy
 					for (int col = 0; col < 8; col++)
 						Assert.Equal(row == 2 && col >= 1 && col <= 6, NaTrase(obr, col, row));
 			}
+		}
+
+		[Fact]
+		public void CilSeProhledavaJenUvnitr()
+		{
+			// The car lies right of the finish, so the cell just right of the finish is nearer.
+			using (Form1 okno = Nacti("1 0 2 1\n......C\n.......\n"))
+			{
+				Bitmap obr = Nakresli(okno, 7, 2);
+				for (int row = 0; row < 2; row++)
+					for (int col = 0; col < 7; col++)
+						Assert.Equal(row == 0 && col >= 2, NaTrase(obr, col, row));
+			}
+			// A finish in the last column.
+			Nacti("5 0 1 2\nC.....\n......\n").Dispose();
 		}
 	}
 }
