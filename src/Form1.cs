@@ -182,6 +182,11 @@ namespace Autoauto
 			Brush RouteB = new SolidBrush(Color.Red);
 			foreach (Point Bod in Trasa)
 				gr.FillRectangle(RouteB,Bod.X*sirka,Bod.Y*sirka,sirka,sirka);
+			LawnB.Dispose();
+			BlackB.Dispose();
+			CarB.Dispose();
+			SandB.Dispose();
+			RouteB.Dispose();
 		}
 
 		private void panel1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -317,19 +322,19 @@ namespace Autoauto
 			int dy = 0;
 			int zacatekTrojice = -1;
 			int i = 0;
-			foreach (Point position in Trasa)
+			foreach (Point position in Trasa.ToArray())
 			{
 				if (posledni!=Point.Empty)
 					if (((posledni.X-position.X)!=dx)||
 						((posledni.Y-position.Y)!=dy))
 					{
-						int N = (int) Math.Sqrt(zacatekTrojice-i);
+						int N = (int) Math.Sqrt(i-zacatekTrojice);
 
 						int bil = 1;
 						if (zacatekTrojice!=-1)
 						{
 							int j=zacatekTrojice;
-							for (int f = zacatekTrojice; f < (i-1)/2;f++)
+							for (int f = zacatekTrojice; f < (zacatekTrojice+i-1)/2;f++)
 							{
 								if (f==j) 
 								{
@@ -342,11 +347,11 @@ namespace Autoauto
 							}
 							bil--;
 							j+=bil;
-							for (int f = (i-1)/2+1; f < i;f++)
+							for (int f = (zacatekTrojice+i-1)/2+1; f < i;f++)
 							{
 								if (f==j) 
 								{
-									if (bil<2) 
+									if (bil>1) 
 										bil--; 
 									j+=bil;				
 								}

@@ -73,6 +73,10 @@ namespace Autoauto.Testy
 					for (int col = 0; col < 20; col++)
 						if (radky[row + 1][col] == '#')
 							Assert.False(NaTrase(obr, col, row));
+
+				// Thinning the route keeps the corner at the end of its first straight.
+				okno.OptimalizujTrasu();
+				Assert.True(NaTrase(Nakresli(okno, 20, 8), 13, 1));
 			}
 		}
 
