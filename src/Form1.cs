@@ -330,7 +330,7 @@ namespace Autoauto
 					{
 						int N = (int) Math.Sqrt(i-zacatekTrojice);
 
-						int bil = 1;
+						int krok = 1;
 						if (zacatekTrojice!=-1)
 						{
 							int j=zacatekTrojice;
@@ -338,22 +338,22 @@ namespace Autoauto
 							{
 								if (f==j) 
 								{
-									if (bil<N)
-										bil++;
-									j+=bil;				
+									if (krok<N)
+										krok++;
+									j+=krok;				
 								}
 								else
 									Trasa[f]=Point.Empty;
 							}
-							bil--;
-							j+=bil;
+							krok--;
+							j+=krok;
 							for (int f = (zacatekTrojice+i-1)/2+1; f < i;f++)
 							{
 								if (f==j) 
 								{
-									if (bil>1) 
-										bil--; 
-									j+=bil;				
+									if (krok>1) 
+										krok--; 
+									j+=krok;				
 								}
 								else
 									Trasa[f]=Point.Empty;
