@@ -273,19 +273,19 @@ namespace Autoauto
 						Roh.Y = r;
 					}
 				}
-			Point Jedna = Roh;
+			Point Aktualni = Roh;
 			Trasa.Clear();
 			int lastX = 0;
 			int lastY = 0;
 			Trasa.Add(Roh);
-			while (Hodnoceni[Jedna.X,Jedna.Y]>0) 
+			while (Hodnoceni[Aktualni.X,Aktualni.Y]>0) 
 			{
-				Point Nejlepsi = new Point(Jedna.X,Jedna.Y);
-				for (int ro = Jedna.Y - 1; ro <= Jedna.Y + 1; ro++) 
+				Point Nejlepsi = new Point(Aktualni.X,Aktualni.Y);
+				for (int ro = Aktualni.Y - 1; ro <= Aktualni.Y + 1; ro++) 
 				{
 					if (ro<0 || ro>=MAPHEIGHT)
 						continue;
-					for (int co = Jedna.X - 1; co <=Jedna.X + 1; co++) 
+					for (int co = Aktualni.X - 1; co <=Aktualni.X + 1; co++) 
 					{
 						if (co<0 || co >=MAPWIDTH)
 							continue;
@@ -297,8 +297,8 @@ namespace Autoauto
 						// 0+1=1 and a step of (0,1) costs 1+1=2.
 						if ((Hodnoceni[co,ro]<Hodnoceni[Nejlepsi.X,Nejlepsi.Y])||
 							((Hodnoceni[co,ro]==Hodnoceni[Nejlepsi.X,Nejlepsi.Y])&&
-							(Math.Abs(co-Jedna.X-lastX)+Math.Abs(ro-Jedna.Y-lastY)<
-							Math.Abs(Nejlepsi.X-Jedna.X-lastX)+Math.Abs(Nejlepsi.Y-Jedna.Y-lastY))))
+							(Math.Abs(co-Aktualni.X-lastX)+Math.Abs(ro-Aktualni.Y-lastY)<
+							Math.Abs(Nejlepsi.X-Aktualni.X-lastX)+Math.Abs(Nejlepsi.Y-Aktualni.Y-lastY))))
 						{
 						
 							Nejlepsi.X = co;
@@ -307,9 +307,9 @@ namespace Autoauto
 					}
 
 				}
-				lastX = Nejlepsi.X-Jedna.X;
-				lastY = Nejlepsi.Y-Jedna.Y;
-				Jedna = Nejlepsi;
+				lastX = Nejlepsi.X-Aktualni.X;
+				lastY = Nejlepsi.Y-Aktualni.Y;
+				Aktualni = Nejlepsi;
 				// Points are put at the front, so Trasa runs from the start to the finish.
 				Trasa.Insert(0,Nejlepsi);
 			}
